@@ -1,0 +1,45 @@
+using FTIL.OMS.DataTypes;
+
+namespace Business.Interface
+{
+	#region MISKey
+	
+	/// <summary>
+	/// Identifies a remote application by its component id, for use as a dictionary key.
+	/// </summary>
+	public class MISKey
+	{
+		private OMSComponentID m_MISKey;
+		public OMSComponentID AppKey
+		{
+			get { return m_MISKey ; }
+		}
+		public MISKey(OMSComponentID remoteAppId ) 
+		{
+			m_MISKey = remoteAppId;
+		}
+		
+		public override int GetHashCode()
+		{
+			// Hashes by casting the id to int, so two keys holding the same id hash alike, in line
+			// with Equals.
+			return (int)AppKey;
+		}
+
+		public override bool Equals(object obj)
+		{
+			if( obj == null || !(obj is MISKey) )
+				return false;
+
+			return this.AppKey == ((MISKey)obj).AppKey;
+		}
+		
+		public override string ToString()
+		{
+			return this.AppKey.ToString();
+		}
+	}
+	
+	#endregion
+
+}
