@@ -1,9 +1,9 @@
 using Business.Calculator;
 using Business.Interface;
 using Business.Store;
-using RENBEMEX.OMS.Common;
-using RENBEMEX.OMS.DataTypes;
-using RENBEMEX.OMS.PSC.RemoteAppFramework;
+using FTIL.OMS.Common;
+using FTIL.OMS.DataTypes;
+using FTIL.OMS.PSC.RemoteAppFramework;
 using Remote.Publisher;
 using Remote.Subscriber;
 using System;
@@ -286,7 +286,7 @@ namespace Business.Manager
 		{
 			get
 			{
-				return COMPONENT_NUMBER.BUSINESS_MANAGER;
+				return COMPONENT_NUMBER.INTERNAL_MANAGER;
 			}
 		}
 
@@ -335,7 +335,7 @@ namespace Business.Manager
 		void IFlowMessageCallBack.Process(object sender, IFlowMessage msg)
 		{
 			ICOMPONENT_INFO icomponent_INFO = sender as ICOMPONENT_INFO;
-			if (icomponent_INFO.NUMBER == COMPONENT_NUMBER.REMOTE_MIS_SUBSCRIBER)
+			if (icomponent_INFO.NUMBER == COMPONENT_NUMBER.REMOTE_SUBSCRIBER)
 			{
 				this.m_AutoQueueMIS.Add(msg, msg.Priority);
 				return;

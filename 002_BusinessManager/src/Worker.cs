@@ -343,6 +343,14 @@ namespace Business.Manager
                 {
                     throw new Exception("Invalid FIXRecoveryInstanceDetails.");
                 }
+
+                System.Data.DataSet configParameters = m_dbAccessor.ExecuteQuery(ManagerConstant.Instance.configparameters, null);
+                foreach (System.Data.DataRow row in configParameters.Tables[0].Rows)
+                {
+                    UpdateConfigurationParameters(new ConfigurationParameter((OMSConfigurationParameterID)Convert.ToInt32(row[0]),
+                        (OMSConfigurationParameterName)row[1].ToString(), (OMSConfigurationParameterValue)row[2].ToString(),
+                        (CONFIGURATION_PARAMETER_DATATYPE)Convert.ToInt32(row[3])));
+                }
             }
             catch (OMSException exp)
             {
@@ -409,7 +417,7 @@ namespace Business.Manager
                 }
                 else if (cParam.ParameterID == (OMSConfigurationParameterID)DataBaseIdentityConstant.Instance.MISIP)
                 {
-                    RemoteSubscriberConstants.Instance.MIS_IP = "172.25.102.58";
+                    RemoteSubscriberConstants.Instance.MIS_IP = cParam.ParameterValue.ToString().Trim();
                 }
                 else if (cParam.ParameterID == (OMSConfigurationParameterID)DataBaseIdentityConstant.Instance.MISPORT)
                 {
