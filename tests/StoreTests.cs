@@ -7,11 +7,10 @@ namespace Tests
 {
 	public class StoreTests
 	{
-		private BusinessStore m_Store = new BusinessStore(new TestWorker());
+		private IBusinessStore m_Store = new TestWorker().Store;
 
 		public StoreTests()
 		{
-			m_Store.DBInitialize();
 			foreach (string line in new[] { "1001,1,1,90,100,100,9000", "1001,1,1,105,100,500,52500", "1002,1,1,98,100,800,78400",
 				"1003,1,2,103,100,300,90000", "1004,1,1,99,100,0,0", "2001,1,1,60,50,900,54000", "9999,1,1,10,5,7,70" })
 				m_Store.Process(TestWorker.Tick(line));
