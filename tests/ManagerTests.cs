@@ -5,6 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using Business.Interface;
+using Business.Manager;
+using FTIL.OMS.Common;
 using Xunit;
 
 namespace Tests
@@ -105,6 +109,42 @@ namespace Tests
 			{
 				File.WriteAllText(path, settings);
 			}
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		private class NamedMessage : IFlowMessage
+		{
+			public string Name = "D1";
+			public PRIORITY Priority { get { return PRIORITY.NORMAL; } }
+		}
+
+		private class FormattedMessage : IFlowMessage, IFormatBytes
+		{
+			public PRIORITY Priority { get { return PRIORITY.NORMAL; } }
+			public byte[] ToBytes() { return new byte[] { 1, 2, 3 }; }
+		}
+
+		[Fact]
+		public void MessagesAreSentInTheirOwnBytesOrTheirMarshalledLayout()
+		{
+			string queue = Path.Combine(Environment.CurrentDirectory, "private$", "broadcast");
+			if (Directory.Exists(queue))
+				Directory.Delete(queue, true);
+			MISApplication application = new MISApplication(new TestWorker());
+			OperationResult result = new OperationResult();
+			application.Send(new FormattedMessage(), result);
+			Assert.True(result.Success);
+			Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Directory.GetFiles(queue).Single()));
+			for (int i = 0; i < 10; i++)
+				Assert.Equal(IntPtr.Size, ((byte[])application.Parser.Parse(new NamedMessage())).Length);
+		}
+
+		[Fact]
+		public void ReadingTheSettingsReleasesTheFile()
+		{
+			string path = Path.Combine(m_Folder, "BCastExchangeMessages.xml");
+			new DBConfig().ReadXML(path);
+			File.WriteAllText(path, File.ReadAllText(path));
 		}
 
 		[Fact]

@@ -125,9 +125,9 @@ namespace Business.Manager
 				int num = Marshal.SizeOf(o);
 				byte[] array = new byte[num];
 				IntPtr intPtr = Marshal.AllocCoTaskMem(num);
-				// The destination block is uninitialized memory from AllocCoTaskMem, and
-				// StructureToPtr is asked to release the old contents first.
-				Marshal.StructureToPtr(o, intPtr, true);
+				// The destination block is uninitialized memory from AllocCoTaskMem, so
+				// StructureToPtr is not asked to release old contents.
+				Marshal.StructureToPtr(o, intPtr, false);
 				Marshal.Copy(intPtr, array, 0, num);
 				// If StructureToPtr or Copy throws, this line is never reached and the block is
 				// not freed.
@@ -577,8 +577,8 @@ namespace Business.Manager
 		}
 
 		/// <summary>
-		/// Failures here are only printed. The object can end up half built, for example with no
-		/// SendChannel, and Send will then throw.
+		/// Failures here are printed and thrown on, so no half built object, for example one with
+		/// no SendChannel, is left to send.
 		/// </summary>
 		public MISApplication(IWorker worker)
 		{
@@ -605,6 +605,7 @@ namespace Business.Manager
 			{
 				Exception ex2 = ex;
 				Console.WriteLine(OMSException.Format(ex2));
+				throw ex2;
 			}
 		}
 
@@ -635,9 +636,10 @@ namespace Business.Manager
 			{
 				obj = (msg as IFormatBytes).ToBytes();
 			}
-			// Whatever IFormatBytes.ToBytes produced is overwritten here, so the sent bytes always
-			// come from the parser's marshalled layout of the message.
-			obj = (byte[])this.Parser.Parse(msg);
+			else
+			{
+				obj = (byte[])this.Parser.Parse(msg);
+			}
 			// MISParser.Parse returns null only for a null message. In that case nothing is sent,
 			// logged or timestamped, and the result carries "Parse Failure.".
 			if (obj == null)

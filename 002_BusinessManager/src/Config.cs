@@ -16,24 +16,27 @@ namespace Business.Manager
         /// </summary>
         public void ReadXML(string filepath)
         {
-            StreamReader sr = new StreamReader(filepath, Encoding.ASCII);
-            Type t = GetType();
-            XmlSerializer xs = new XmlSerializer(t);
+            using (StreamReader sr = new StreamReader(filepath, Encoding.ASCII))
+            {
+                Type t = GetType();
+                XmlSerializer xs = new XmlSerializer(t);
 
-            Config tempConfig;
-            tempConfig = (Config)xs.Deserialize(sr);
+                Config tempConfig;
+                tempConfig = (Config)xs.Deserialize(sr);
 
-            SetNewValues(tempConfig);
+                SetNewValues(tempConfig);
+            }
         }
 
         public void WriteXML(string filepath)
         {
-            StreamWriter sw = new StreamWriter(filepath, false, Encoding.ASCII);
-            Type t = GetType();
-            XmlSerializer xs = new XmlSerializer(t);
+            using (StreamWriter sw = new StreamWriter(filepath, false, Encoding.ASCII))
+            {
+                Type t = GetType();
+                XmlSerializer xs = new XmlSerializer(t);
 
-            xs.Serialize(sw, this);
-            sw.Close();
+                xs.Serialize(sw, this);
+            }
         }
 
         protected virtual void SetNewValues(Config tempConfig)

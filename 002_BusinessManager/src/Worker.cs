@@ -21,6 +21,7 @@ namespace Business.Manager
         IBusinessStore m_Store;
         IParser m_MISParser;
         IMISApplication m_MISApplication;
+        System.Threading.Mutex m_InstanceMutex;
 
         public string OCInstanceId = "";
         public string sLogonDealerId = "";
@@ -183,9 +184,8 @@ namespace Business.Manager
                 {
                     bool createdNew = true;
                     // A named mutex keyed on the combined dealer id lets only one process per
-                    // dealer and instance run. The mutex is held in a local variable, so nothing
-                    // here keeps a reference to it after the constructor returns.
-                    System.Threading.Mutex mutex = new System.Threading.Mutex(false, sLogonDealerId, out createdNew);
+                    // dealer and instance run. The worker keeps the mutex for as long as it lives.
+                    m_InstanceMutex = new System.Threading.Mutex(false, sLogonDealerId, out createdNew);
                     // A second instance shows a message box and then kills its own process, so the
                     // log and throw lines after Kill are not expected to run.
                     if (!createdNew)
