@@ -100,9 +100,8 @@ namespace Business.Manager
 			}
 			catch (ArgumentException ex)
 			{
-				ArgumentException e = ex;
-				Console.WriteLine(OMSException.Format(e));
-				throw e;
+				Console.WriteLine(OMSException.Format(ex));
+				throw ex;
 			}
 		}
 	}
@@ -114,42 +113,40 @@ namespace Business.Manager
 			{
 				return null;
 			}
-			byte[] array = this.ObjectToBytes(obj);
-			return array;
+			return this.ObjectToBytes(obj);
 		}
 
 		private byte[] ObjectToBytes(object o)
 		{
 			try
 			{
-				int num = Marshal.SizeOf(o);
-				byte[] array = new byte[num];
-				IntPtr intPtr = Marshal.AllocCoTaskMem(num);
+				int size = Marshal.SizeOf(o);
+				byte[] bytes = new byte[size];
+				IntPtr buffer = Marshal.AllocCoTaskMem(size);
 				// The destination block is uninitialized memory from AllocCoTaskMem, so
 				// StructureToPtr is not asked to release old contents.
-				Marshal.StructureToPtr(o, intPtr, false);
-				Marshal.Copy(intPtr, array, 0, num);
+				Marshal.StructureToPtr(o, buffer, false);
+				Marshal.Copy(buffer, bytes, 0, size);
 				// If StructureToPtr or Copy throws, this line is never reached and the block is
 				// not freed.
-				Marshal.FreeCoTaskMem(intPtr);
+				Marshal.FreeCoTaskMem(buffer);
 				// For IBufferScale types, the marshalled bytes are cut down to Magnitude. If
 				// Magnitude is 40 and the struct is 64 bytes, only the first 40 are kept. A
 				// Magnitude larger than the marshalled size makes Array.Copy throw, and that
 				// exception is logged and rethrown.
 				if (o is IBufferScale)
 				{
-					num = ((IBufferScale)o).Magnitude;
-					byte[] array2 = new byte[num];
-					Array.Copy(array, 0, array2, 0, num);
-					array = array2;
+					size = ((IBufferScale)o).Magnitude;
+					byte[] trimmed = new byte[size];
+					Array.Copy(bytes, 0, trimmed, 0, size);
+					bytes = trimmed;
 				}
-				return array;
+				return bytes;
 			}
 			catch (Exception ex)
 			{
-				Exception ex2 = ex;
-				Console.WriteLine(OMSException.Format(ex2));
-				throw ex2;
+				Console.WriteLine(OMSException.Format(ex));
+				throw ex;
 			}
 		}
 
@@ -160,22 +157,16 @@ namespace Business.Manager
 
 		public short GetCode(byte[] data)
 		{
-			short num;
 			try
 			{
 				// The code is read from the first two bytes in machine byte order. A null array or
 				// one shorter than two bytes returns -1 instead of throwing.
-				num = BitConverter.ToInt16(data, 0);
+				return BitConverter.ToInt16(data, 0);
 			}
 			catch
 			{
-				num = -1;
+				return -1;
 			}
-			return num;
-		}
-
-		public MISParser()
-		{
 		}
 	}
 	internal class LogTracer
@@ -241,21 +232,19 @@ namespace Business.Manager
 
 		private bool ProcessLazyQueue(object sender, PRIORITY ePriorityData, object obj)
 		{
-			bool result;
 			try
 			{
 				// The cast assumes only LazyWrite feeds this queue. Any other object lands in the
 				// catch, is reported to the console and dropped.
 				LogTracer logTracer = (LogTracer)obj;
 				logTracer.Trace.WriteLog(DateTime.Now, logTracer.MsgString);
-				result = true;
+				return true;
 			}
 			catch (Exception ex)
 			{
 				Console.WriteLine(ex.Message);
-				result = false;
+				return false;
 			}
-			return result;
 		}
 
 		public void LazyWrite(TraceLog traceLog, string message)
@@ -264,10 +253,9 @@ namespace Business.Manager
 			// entries therefore keep their real send order and time even though the file write is
 			// delayed.
 			message = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + "|" + message;
-			LogTracer obj = new LogTracer(traceLog, message);
 			// Every log entry goes on the single "Lazy" queue at LOW priority and is written later
 			// on that queue's own thread.
-			this.lazyQueue.Add(obj, PRIORITY.LOW);
+			this.lazyQueue.Add(new LogTracer(traceLog, message), PRIORITY.LOW);
 		}
 	}
 	public class InternalManager : IBridge, IFlowMessageCallBack, ICOMPONENT_INFO, IDisposable
@@ -334,13 +322,13 @@ namespace Business.Manager
 		/// </summary>
 		void IFlowMessageCallBack.Process(object sender, IFlowMessage msg)
 		{
-			ICOMPONENT_INFO icomponent_INFO = sender as ICOMPONENT_INFO;
-			if (icomponent_INFO.NUMBER == COMPONENT_NUMBER.REMOTE_SUBSCRIBER)
+			ICOMPONENT_INFO componentInfo = sender as ICOMPONENT_INFO;
+			if (componentInfo.NUMBER == COMPONENT_NUMBER.REMOTE_SUBSCRIBER)
 			{
 				this.m_AutoQueueMIS.Add(msg, msg.Priority);
 				return;
 			}
-			if (icomponent_INFO.NUMBER == COMPONENT_NUMBER.BUSINESS_CALCULATOR)
+			if (componentInfo.NUMBER == COMPONENT_NUMBER.BUSINESS_CALCULATOR)
 			{
 				this.m_AutoQueueGeneral.Add(msg, msg.Priority);
 			}
@@ -505,16 +493,7 @@ namespace Business.Manager
 		{
 			get
 			{
-				bool result;
-				if (this.AppState == RemoteAppState.RUNNING)
-				{
-					result = true;
-				}
-				else
-				{
-					result = false;
-				}
-				return result;
+				return this.AppState == RemoteAppState.RUNNING;
 			}
 		}
 
@@ -522,14 +501,12 @@ namespace Business.Manager
 		{
 			get
 			{
-				OMSTimeStamp result;
 				// The lock guards the timestamp because Send can run on a queue thread while other
 				// threads read it.
 				lock (this.lockObjectSendTime)
 				{
-					result = this.m_LastSendTime;
+					return this.m_LastSendTime;
 				}
-				return result;
 			}
 			set
 			{
@@ -589,13 +566,13 @@ namespace Business.Manager
 				string path = Environment.CurrentDirectory + "\\Logs";
 				// Each instance writes to a file named for its construction minute. Two instances
 				// created within the same minute share one file.
-				string v = "ToMIS " + DateTime.Now.ToString("ddMMyyyy-HHmm") + ".txt";
+				string fileName = "ToMIS " + DateTime.Now.ToString("ddMMyyyy-HHmm") + ".txt";
 				DirectoryInfo directoryInfo = new DirectoryInfo(path);
 				if (!directoryInfo.Exists)
 				{
 					directoryInfo.Create();
 				}
-				string logFileName = path + "\\" + v;
+				string logFileName = path + "\\" + fileName;
 				this.trace.LogFileName = logFileName;
 				this.m_MISKey = new MISKey(new OMSComponentID(ManagerConstant.Instance.MIS_KEY));
 				this.m_SendChannel = new MISChannel(ManagerConstant.Instance.MIS_CHANNEL_PATH);
@@ -603,9 +580,8 @@ namespace Business.Manager
 			}
 			catch (Exception ex)
 			{
-				Exception ex2 = ex;
-				Console.WriteLine(OMSException.Format(ex2));
-				throw ex2;
+				Console.WriteLine(OMSException.Format(ex));
+				throw ex;
 			}
 		}
 
@@ -631,24 +607,24 @@ namespace Business.Manager
 
 		public void Send(IFlowMessage msg, IOperationResult oResult)
 		{
-			byte[] obj = null;
+			byte[] bytes;
 			if (msg is IFormatBytes)
 			{
-				obj = (msg as IFormatBytes).ToBytes();
+				bytes = (msg as IFormatBytes).ToBytes();
 			}
 			else
 			{
-				obj = (byte[])this.Parser.Parse(msg);
+				bytes = (byte[])this.Parser.Parse(msg);
 			}
 			// MISParser.Parse returns null only for a null message. In that case nothing is sent,
 			// logged or timestamped, and the result carries "Parse Failure.".
-			if (obj == null)
+			if (bytes == null)
 			{
 				oResult.Success = false;
 				oResult.Message = "Parse Failure.";
 				return;
 			}
-			this.m_SendChannel.XpressSend(obj, msg.Priority, oResult);
+			this.m_SendChannel.XpressSend(bytes, msg.Priority, oResult);
 			// LastSendTime advances only on a successful send, so it tracks the last delivery, not
 			// the last attempt.
 			if (oResult.Success)
@@ -748,10 +724,10 @@ namespace Business.Manager
 				// dequeued into an unset target.
 				this.InternalRouter.Initialize();
 				this.BusCalculator.Initialize();
-				((IBridge)this.MIS_Subscriber).Publish = this.InternalRouter.Subscribe;
+				this.MIS_Subscriber.Publish = this.InternalRouter.Subscribe;
 				this.InternalRouter.PublishData2Cal = this.BusCalculator.Subscribe;
 				this.BusCalculator.PublishDataToManager = this.InternalRouter.Subscribe;
-				this.InternalRouter.PublishData2MIS = ((IBridge)this.MIS_Publisher).Subscribe;
+				this.InternalRouter.PublishData2MIS = this.MIS_Publisher.Subscribe;
 				this.Start();
 			}
 			catch (Exception ex)
