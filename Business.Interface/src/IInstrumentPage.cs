@@ -12,7 +12,7 @@ namespace Business.Interface
 		/// Overloads take a count, two range bounds, a message code and a series.
 		/// </summary>
 		IFlowMessage GetTopGainersAndLosersByPrice ( short Count ,double range1, double range2, int MessagCode, short Series);
-		IFlowMessage GetMostActiveVolumeValue ( short Count ,double range1i , double range2, int MessagCode, short Series);
+		IFlowMessage GetMostActiveVolumeValue ( short Count ,double range1, double range2, int MessagCode, short Series);
 
 		InstrumentNameKey Key{get;}
 	}

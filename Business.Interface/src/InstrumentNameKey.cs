@@ -62,9 +62,9 @@ namespace Business.Interface
 		/// <summary>
 		/// Unlike the string conversion, this throws on a null key.
 		/// </summary>
-		static public implicit operator int(InstrumentNameKey instrumentNameID)
+		static public implicit operator int(InstrumentNameKey key)
 		{
-			return instrumentNameID.m_InstrumentNameID;
+			return key.m_InstrumentNameID;
 		}
 		/// <summary>
 		/// A null key becomes an empty string.

@@ -9,14 +9,14 @@ namespace Business.Interface
 	/// </summary>
 	public class MISKey
 	{
-		private OMSComponentID m_MISKey;
+		private OMSComponentID m_AppKey;
 		public OMSComponentID AppKey
 		{
-			get { return m_MISKey ; }
+			get { return m_AppKey ; }
 		}
 		public MISKey(OMSComponentID remoteAppId ) 
 		{
-			m_MISKey = remoteAppId;
+			m_AppKey = remoteAppId;
 		}
 		
 		public override int GetHashCode()

@@ -59,11 +59,11 @@ namespace Business.Interface
 		/// A null key converts to an empty string instead of throwing, so callers can format keys
 		/// without a null check.
 		/// </summary>
-		static public implicit operator string(TokenKey assetDescriptor)
+		static public implicit operator string(TokenKey tokenKey)
 		{
-			if(assetDescriptor == null )
+			if(tokenKey == null )
 				return "";
-			return assetDescriptor.m_Token.ToString();
+			return tokenKey.m_Token.ToString();
 		}
 		
 		public static TokenKey Parse( string sAssetId )

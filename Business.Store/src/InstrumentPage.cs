@@ -60,9 +60,9 @@ namespace Business.Store
 			return Rank(false, Count, Count, range1, range2, MessagCode, Series);
 		}
 
-		public IFlowMessage GetMostActiveVolumeValue(short Count, double range1i, double range2, int MessagCode, short Series)
+		public IFlowMessage GetMostActiveVolumeValue(short Count, double range1, double range2, int MessagCode, short Series)
 		{
-			return Rank(true, Count, Count, range1i, range2, MessagCode, Series);
+			return Rank(true, Count, Count, range1, range2, MessagCode, Series);
 		}
 
 		/// <summary>
